@@ -17,7 +17,7 @@ public class Level_eight : MonoBehaviour
     /// no accents or ñ.
     /// </summary>
     private List<string> words = new List<string> { "sabios", "danzas", "mentira", "bajada", "nervio", "pelear", "cabros", "cama", "hombre", "actuar", "temor", "piedra", "luchar", "plaza", "tender", "ocupar", "correr", "hacer", "cambiar", "vender" };
-    private int currentWordIndex = 0;
+    private int currentWordIndex = -1;
     private float startTime;
     private List<float> typingTimes = new List<float>();
     /// <summary>
@@ -119,7 +119,7 @@ public class Level_eight : MonoBehaviour
     }
 
     /// <summary>
-    /// Increments before reading, so the first word shown at Start is index 1. The modulo keeps the
+    /// Increments before reading, so from -1 the first word shown at Start is index 0. The modulo keeps the
     /// index in range.
     /// </summary>
     void SetNewWord()

@@ -15,8 +15,8 @@ public class Level_eleven : MonoBehaviour
     /// Entries are compared exactly against typed lowercase key names. Duplicates are allowed and
     /// each is typed again.
     /// </summary>
-    private List<string> words = new List<string> { " claro ", "oscuro", "real", "falso", "verdadero", "mentiroso", "posible", "imposible", "seguro", "inseguro", "feliz", "triste", "enojado", "asustado", "sorprendido", "calmado", "nervioso", "emocionado", "aburrido", "contento", "triste", "enojado", "asustado", "sorprendido", "calmado", "nervioso" };
-    private int currentWordIndex = 0;
+    private List<string> words = new List<string> { "claro", "oscuro", "real", "falso", "verdadero", "mentiroso", "posible", "imposible", "seguro", "inseguro", "feliz", "triste", "enojado", "asustado", "sorprendido", "calmado", "nervioso", "emocionado", "aburrido", "contento", "triste", "enojado", "asustado", "sorprendido", "calmado", "nervioso" };
+    private int currentWordIndex = -1;
     private float startTime;
     private List<float> typingTimes = new List<float>();
     public float typingSpeedThreshold = 2.0f; // Umbral de velocidad de escritura en segundos por palabra
@@ -111,7 +111,7 @@ public class Level_eleven : MonoBehaviour
     }
 
     /// <summary>
-    /// Increments before reading, so index 0 is never shown at the start.
+    /// Increments before reading, so from -1 index 0 is shown at the start.
     /// </summary>
     void SetNewWord()
     {

@@ -15,7 +15,7 @@ public class Level_five : MonoBehaviour
     /// Lowercase a to z only, to match KeyCode names. A repeated word is simply typed twice.
     /// </summary>
     private List<string> words = new List<string> { "acta", "agua", "mala", "rama", "caer", "ajo", "algo", "bola", "jura", "kilo", "lupa", "luce", "lava", "mira", "muro", "lima", "hola", "flor", "haber", "estar", "forma", "antes", "tarde", "muro", "vista", "fuera", "libre", "cosa", "todo", "calle" };
-    private int currentWordIndex = 0;
+    private int currentWordIndex = -1;
     private float startTime;
     private List<float> typingTimes = new List<float>();
     public float typingSpeedThreshold = 2.0f; // Umbral de velocidad de escritura en segundos por palabra
@@ -110,7 +110,7 @@ public class Level_five : MonoBehaviour
     }
 
     /// <summary>
-    /// Increments first, so the opening word shown is index 1.
+    /// Increments first, so from -1 the opening word shown is index 0.
     /// </summary>
     void SetNewWord()
     {

@@ -16,7 +16,7 @@ public class Level_fourth : MonoBehaviour
     /// Words must be lowercase a to z, since typed text is built from KeyCode names.
     /// </summary>
     private List<string> words = new List<string> { "sus", "gusta", "menos", "tres", "estar", "todos", "esta", "han", "dijo", "hacer", "debe", "tener", "son", "poder", "antes", "forma", "hace", "tema", "era", "tiene", "puede", "parir", "uno", "haber", "para", "parte", "entre", "como", "sobre" };
-    private int currentWordIndex = 0;
+    private int currentWordIndex = -1;
     private float startTime;
     private List<float> typingTimes = new List<float>();
     public float typingSpeedThreshold = 2.0f; // Umbral de velocidad de escritura en segundos por palabra
@@ -112,7 +112,7 @@ public class Level_fourth : MonoBehaviour
     }
 
     /// <summary>
-    /// Increments before use, so index 0 is not shown first.
+    /// Increments before use, so from -1 index 0 is shown first.
     /// </summary>
     void SetNewWord()
     {

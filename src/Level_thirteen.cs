@@ -23,7 +23,7 @@ public class Level_thirteen : MonoBehaviour
         "carne", "pescado", "verdura", "fruta", "leche", "huevo", "queso", "sal", "aceite", "agua",
         "vino", "cerveza", "te", "chocolate", "pastel", "tarta", "galleta", "helado", "fruta"
     };
-    private int currentWordIndex = 0;
+    private int currentWordIndex = -1;
     private float startTime;
     private List<float> typingTimes = new List<float>();
     /// <summary>
@@ -52,8 +52,8 @@ public class Level_thirteen : MonoBehaviour
 
     void Start()
     {
-        // SetNewWord advances the index before showing a word, so the first word shown is the one
-        // at index 1.
+        // SetNewWord advances the index before showing a word, so from -1 the first word shown is
+        // the one at index 0.
         SetNewWord();
     }
 

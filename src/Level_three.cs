@@ -19,7 +19,7 @@ public class Level_three : MonoBehaviour
         "cual", "otro", "pasa", "haya", "dar", "para", "que", "una", "tele", "como", "unir", "casa", "fue",
         "nos", "era", "ser", "sus", "han", "dijo", "por", "todo", "hace", "doce"
     };
-    private int currentWordIndex = 0;
+    private int currentWordIndex = -1;
     private float startTime;
     private List<float> typingTimes = new List<float>(); 
     public float typingSpeedThreshold = 2f; // Velocidad de escritura necesaria por palabra (en segundos)
@@ -44,7 +44,7 @@ public class Level_three : MonoBehaviour
 
     void Start()
     {
-        // SetNewWord advances the index first, so the first word shown is the one at index 1.
+        // SetNewWord advances the index first, so from -1 the first word shown is index 0.
         SetNewWord();
     }
 

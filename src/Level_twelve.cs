@@ -16,7 +16,7 @@ public class Level_twelve : MonoBehaviour
         "negro", "gris", "rosa", "dorado", "plateado", "grande", "alto", "bajo", "largo", "corto",
         "ancho", "estrecho", "redondo", "cuadrado", "triangular", "ovalado", "ciudad", "pueblo", "calle"
     };
-    private int currentWordIndex = 0;
+    private int currentWordIndex = -1;
     private float startTime;
     private List<float> typingTimes = new List<float>();
     public float typingSpeedThreshold = 2f; // Velocidad de escritura necesaria por palabra (en segundos)
@@ -40,7 +40,7 @@ public class Level_twelve : MonoBehaviour
 
     void Start()
     {
-        // SetNewWord advances the index first, so the first word shown is the one at index 1.
+        // SetNewWord advances the index first, so from -1 the first word shown is index 0.
         SetNewWord();
     }
 

@@ -18,7 +18,7 @@ public class Level_two : MonoBehaviour
         "son", "por", "dar", "sea", "esa", "hay", "dio", "les", "iba", "tema", "esta", "tres",
         "dijo", "todo", "cual", "nada", "agua", "dice"
     };
-    private int currentWordIndex = 0;
+    private int currentWordIndex = -1;
     private float startTime;
     private List<float> typingTimes = new List<float>();
     public float typingSpeedThreshold = 2f; // Velocidad de escritura necesaria por palabra (en segundos)
@@ -42,7 +42,7 @@ public class Level_two : MonoBehaviour
 
     void Start()
     {
-        // SetNewWord advances the index first, so the first word shown is the one at index 1.
+        // SetNewWord advances the index first, so from -1 the first word shown is index 0.
         SetNewWord();
     }
 

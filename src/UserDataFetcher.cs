@@ -170,8 +170,7 @@ public class UserDataFetcher : MonoBehaviour
 
     IEnumerator FetchUserData()
     {
-        // baseUrl already ends in a slash, so this builds ".../users//user" with a doubled slash.
-        string url = baseUrl + "/user";
+        string url = baseUrl + "user";
         UnityWebRequest request = UnityWebRequest.Get(url);
 
         request.SetRequestHeader("Authorization", "Bearer " + token);
@@ -221,7 +220,7 @@ public class UserDataFetcher : MonoBehaviour
 
     IEnumerator FetchUserProgress()
     {
-        string url = baseUrl + "/userprogress"; // Endpoint para el progreso del usuario
+        string url = baseUrl + "userprogress"; // Endpoint para el progreso del usuario
         UnityWebRequest request = UnityWebRequest.Get(url);
         request.SetRequestHeader("Authorization", "Bearer " + token); // Usar el JWT
 
