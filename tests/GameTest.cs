@@ -112,7 +112,7 @@ public abstract class GameTest : IDisposable
 
     protected bool Logged(string text) => log.ToString().Contains(text);
 
-    protected static string NewEmail() => $"corredor{Interlocked.Increment(ref accounts)}-{Guid.NewGuid():N}@test.local";
+    protected static string NewEmail() => $"{Guid.NewGuid():N}@test.local";
 
     /// <summary>Registers a new account through the Register scene and returns its username.</summary>
     protected static string SignUp(string email = null)

@@ -30,7 +30,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.objects)
             {
                 if (!go.activeSelf) continue;
-                if (go is T self) found.Add(self);
                 foreach (Component component in go.components)
                 {
                     if (component is T match) found.Add(match);
