@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
-        internal bool keepOnLoad;
 
         public string name { get; set; }
 
@@ -56,6 +55,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
+        internal bool keepOnLoad;
 
         public GameObject(string name)
         {
