@@ -119,14 +119,20 @@ public abstract class GameTest : IDisposable
     {
         _ = backend.Value;
         string username = "ana" + Interlocked.Increment(ref accounts);
+        Register(username, email ?? NewEmail());
+        Until(() => Scene == "OptionsMenu");
+        return username;
+    }
+
+    /// <summary>Fills the Register scene's form with matching passwords and sends it.</summary>
+    protected static void Register(string username, string email)
+    {
         Load("Register");
         Fill("usernameInput", username);
-        Fill("emailInput", email ?? NewEmail());
+        Fill("emailInput", email);
         Fill("passwordInput", "clave");
         Fill("confirmPasswordInput", "clave");
         Click("Registrar");
-        Until(() => Scene == "OptionsMenu");
-        return username;
     }
 
     /// <summary>Loads OptionsMenu for a signed-in player and waits until it has shown the backend's progress.</summary>
@@ -135,6 +141,13 @@ public abstract class GameTest : IDisposable
         int fetches = log.ToString().Split("Insignias: ").Length;
         Load("OptionsMenu");
         Until(() => log.ToString().Split("Insignias: ").Length > fetches);
+    }
+
+    /// <summary>Whether each of the options menu's four badge images is shown.</summary>
+    protected static bool[] Badges()
+    {
+        UserDataFetcher menu = Object.FindObjectsOfType<UserDataFetcher>()[0];
+        return new[] { menu.badge1Image.activeSelf, menu.badge2Image.activeSelf, menu.badge3Image.activeSelf, menu.badge4Image.activeSelf };
     }
 
     /// <summary>The progress that the backend holds for the signed-in player.</summary>

@@ -41,12 +41,7 @@ public class JobTests : GameTest
         SignUp(email);
         Assert.False(string.IsNullOrEmpty(AuthManager.Instance.GetJwtToken()));
 
-        Load("Register");
-        Fill("usernameInput", "otra");
-        Fill("emailInput", email);
-        Fill("passwordInput", "clave");
-        Fill("confirmPasswordInput", "clave");
-        Click("Registrar");
+        Register("otra", email);
         Until(() => Logged("Error al registrar el usuario"));
         Assert.Equal("Register", Scene);
     }
@@ -81,16 +76,14 @@ public class JobTests : GameTest
         LoadSignedInMenu();
         Until(() => Text("usernameText") == username);
         Assert.True(Button("Continuar").interactable);
-        UserDataFetcher menu = Object.FindObjectsOfType<UserDataFetcher>()[0];
-        Assert.Equal(new[] { true, true, false, false }, Badges(menu));
+        Assert.Equal(new[] { true, true, false, false }, Badges());
 
         AuthManager.Instance.SetJwtToken(null);
         AuthManager.Instance.SetLastCompletedLevel(4);
         AuthManager.Instance.SetBadgesEarned(1);
         Load("OptionsMenu");
-        menu = Object.FindObjectsOfType<UserDataFetcher>()[0];
         Assert.Equal("corredor", Text("usernameText"));
-        Assert.Equal(new[] { true, false, false, false }, Badges(menu));
+        Assert.Equal(new[] { true, false, false, false }, Badges());
         Assert.True(Button("Continuar").interactable);
     }
 
@@ -202,9 +195,4 @@ public class JobTests : GameTest
         Assert.Equal(2, AuthManager.Instance.GetBadgesEarned());
         Assert.Null(AuthManager.Instance.GetJwtToken());
     }
-
-    static bool[] Badges(UserDataFetcher menu) => new[]
-    {
-        menu.badge1Image.activeSelf, menu.badge2Image.activeSelf, menu.badge3Image.activeSelf, menu.badge4Image.activeSelf
-    };
 }

@@ -98,10 +98,4 @@ public class RuleTests : GameTest
     }
 
     static bool[] Expected(int badges) => Enumerable.Range(1, 4).Select(image => image <= badges).ToArray();
-
-    static bool[] Badges()
-    {
-        UserDataFetcher menu = Object.FindObjectsOfType<UserDataFetcher>()[0];
-        return new[] { menu.badge1Image.activeSelf, menu.badge2Image.activeSelf, menu.badge3Image.activeSelf, menu.badge4Image.activeSelf };
-    }
 }
