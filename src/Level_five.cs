@@ -60,7 +60,7 @@ public class Level_five : MonoBehaviour
                 if ((keyCode >= KeyCode.A && keyCode <= KeyCode.Z) || keyCode == KeyCode.Space)
                 {
                     // Añadir carácter al texto escrito
-                    typedText += keyCode.ToString().ToLower();
+                    typedText += keyCode == KeyCode.Space ? " " : keyCode.ToString().ToLower();
                     UpdateTypingDisplay();
 
                     // Verificar si la palabra se ha completado

@@ -49,7 +49,7 @@ public class Level_nine : MonoBehaviour
                 // lowered to compare with the lower-case words.
                 if ((key >= KeyCode.A && key <= KeyCode.Z) || key == KeyCode.Space)
                 {
-                    typedText += key.ToString().ToLower();
+                    typedText += key == KeyCode.Space ? " " : key.ToString().ToLower();
                     UpdateTypingDisplay();
 
                     // Only an exact full match ends the word; a wrong letter stays in typedText

@@ -50,7 +50,7 @@ public class Level_one : MonoBehaviour
             {
                 if ((key >= KeyCode.A && key <= KeyCode.Z) || key == KeyCode.Space)
                 {
-                    typedText += key.ToString().ToLower();
+                    typedText += key == KeyCode.Space ? " " : key.ToString().ToLower();
                     UpdateTypingDisplay();
 
                     // Match is exact and case-sensitive against the lowered input, so every entry

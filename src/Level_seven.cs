@@ -50,7 +50,7 @@ public class Level_seven : MonoBehaviour
             {
                 if ((key >= KeyCode.A && key <= KeyCode.Z) || key == KeyCode.Space)
                 {
-                    typedText += key.ToString().ToLower();
+                    typedText += key == KeyCode.Space ? " " : key.ToString().ToLower();
                     UpdateTypingDisplay();
 
                     // A wrong letter blocks the match until Backspace or Enter removes it.

@@ -50,7 +50,7 @@ public class Level_ten : MonoBehaviour
             {
                 if ((key >= KeyCode.A && key <= KeyCode.Z) || key == KeyCode.Space)
                 {
-                    typedText += key.ToString().ToLower();
+                    typedText += key == KeyCode.Space ? " " : key.ToString().ToLower();
                     UpdateTypingDisplay();
 
                     // Exact match only; wrong letters block completion until cleared with

@@ -71,7 +71,7 @@ public class Level_thirteen : MonoBehaviour
                 // only. Letters are added lowercase to match the list.
                 if ((int)vKey >= (int)KeyCode.A && (int)vKey <= (int)KeyCode.Z || vKey == KeyCode.Space)
                 {
-                    typedText += vKey.ToString().ToLower();
+                    typedText += vKey == KeyCode.Space ? " " : vKey.ToString().ToLower();
                     UpdateTypingDisplay();
 
                     // Only an exact match finishes a word. Wrong letters stay in the buffer until

@@ -62,7 +62,7 @@ public class Level_three : MonoBehaviour
                 // the list.
                 if ((int)vKey >= (int)KeyCode.A && (int)vKey <= (int)KeyCode.Z || vKey == KeyCode.Space)
                 {
-                    typedText += vKey.ToString().ToLower();
+                    typedText += vKey == KeyCode.Space ? " " : vKey.ToString().ToLower();
                     UpdateTypingDisplay();
 
                     // Only an exact match finishes a word. Wrong letters stay until Backspace or

@@ -57,7 +57,7 @@ public class Level_twelve : MonoBehaviour
                 // A to Z are consecutive KeyCodes. Letters are added lowercase.
                 if ((int)vKey >= (int)KeyCode.A && (int)vKey <= (int)KeyCode.Z || vKey == KeyCode.Space)
                 {
-                    typedText += vKey.ToString().ToLower();
+                    typedText += vKey == KeyCode.Space ? " " : vKey.ToString().ToLower();
                     UpdateTypingDisplay();
 
                     // Only an exact match finishes a word. Wrong letters remain until Backspace or

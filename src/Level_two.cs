@@ -58,7 +58,7 @@ public class Level_two : MonoBehaviour
                 // A to Z are consecutive KeyCodes. Letters are added lowercase.
                 if ((int)vKey >= (int)KeyCode.A && (int)vKey <= (int)KeyCode.Z || vKey == KeyCode.Space)
                 {
-                    typedText += vKey.ToString().ToLower();
+                    typedText += vKey == KeyCode.Space ? " " : vKey.ToString().ToLower();
                     UpdateTypingDisplay();
 
                     // Only an exact match finishes a word. Wrong letters stay until they are
