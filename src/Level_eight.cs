@@ -179,20 +179,21 @@ public class Level_eight : MonoBehaviour
     }
 
     /// <summary>
-    /// Progress and badges are saved before the win check, so they are stored on a loss as well.
+    /// The level is saved before the win check, so it is stored on a loss as well; badges only on a
+    /// win.
     /// </summary>
     void CalculateGameResult()
     {
         float averageTime = AverageTypingSpeed;
         float averageWPM = CalculateWPM();
 
-        // Guardar el último nivel completado y medallas
-        SaveBadgesEarned(2);
+        // Guardar el último nivel completado
         SaveLastCompletedLevel(8);
 
         // With no words typed, the average is float.MaxValue, which always loses.
         if (averageTime <= desiredSpeed)
         {
+            SaveBadgesEarned(2);
             ProgressManager.Instance.UpdateUserProgress(8, 2, averageWPM);
             LoadScene("JefeDosVictoria");
         }

@@ -169,20 +169,21 @@ public class Level_fourth : MonoBehaviour
     }
 
     /// <summary>
-    /// Level and badge are saved before the result check, so they are stored on a loss too.
+    /// The level is saved before the result check, so it is stored on a loss too; the badge only on
+    /// a win.
     /// </summary>
     void CalculateGameResult()
     {
         float averageTime = AverageTypingSpeed;
         float averageWPM = CalculateWPM();
 
-        // Guardar el último nivel completado y medallas
+        // Guardar el último nivel completado
         SaveLastCompletedLevel(4);
-        SaveBadgesEarned(1);
 
         // float.MaxValue when no words were typed, which always fails.
         if (averageTime <= desiredSpeed)
         {
+            SaveBadgesEarned(1);
             ProgressManager.Instance.UpdateUserProgress(4, 1, averageWPM);
             LoadScene("JefeUnoVictoria");
         }

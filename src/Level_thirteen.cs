@@ -190,14 +190,13 @@ public class Level_thirteen : MonoBehaviour
         float wpm = CalculateWPM();
 
         // Guarda el último nivel completado
+        // The level number is saved before the result is known, so it is stored even on a loss.
         SaveLastCompletedLevel(13);
-        // The level number and badge count are saved before the result is known, so they are
-        // stored even on a loss.
-        SaveBadgesEarned(4);
 
         if (averageSpeed <= desiredSpeed)
         {
-            // Progress with WPM is recorded only on a win.
+            // Badges and progress with WPM are recorded only on a win.
+            SaveBadgesEarned(4);
             ProgressManager.Instance.UpdateUserProgress(13, 4, wpm);
             LoadScene("JefeCuatroVictoria");
         }

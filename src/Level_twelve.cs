@@ -168,14 +168,13 @@ public class Level_twelve : MonoBehaviour
         float wpm = CalculateWPM();
 
         // Guarda el último nivel completado
+        // The level number is saved before the result is known, so it is kept even on a loss.
         SaveLastCompletedLevel(12);
-        // The level number and badges are saved before the result is known, so they are kept even
-        // on a loss.
-        SaveBadgesEarned(3);
 
         if (averageSpeed <= desiredSpeed)
         {
-            // Progress with WPM is recorded only on a win.
+            // Badges and progress with WPM are recorded only on a win.
+            SaveBadgesEarned(3);
             ProgressManager.Instance.UpdateUserProgress(12, 3, wpm);
             LoadScene("JefeTresVictoria");
         }

@@ -153,6 +153,25 @@ public class JobTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("LastCompletedLevel"));
     }
 
+    [Theory]
+    [InlineData("Level_fourth", 4)]
+    [InlineData("Level_eight", 8)]
+    [InlineData("Level_twelve", 12)]
+    [InlineData("Level_thirteen", 13)]
+    public void BossLevel_PlayedSlow_LosesWithoutBadges_KeepsTheLevelForRepetir(string level, int number)
+    {
+        Load(level);
+        while (Scene == level)
+        {
+            Wait(1f);
+            Type(Shown());
+        }
+
+        Assert.Equal("LoseScene", Scene);
+        Assert.Equal(number, PlayerPrefs.GetInt("LastCompletedLevel"));
+        Assert.Equal(0, PlayerPrefs.GetInt("BadgesEarned"));
+    }
+
     [Fact]
     public void AfterALevel_ContinuarAndRepetirFollowTheLastLevel_NothingForZero()
     {
