@@ -96,6 +96,7 @@ public class ProgressManager : MonoBehaviour
         if (sceneName != "Level_one")
         {
             Debug.LogWarning("La escena cambió antes de completar la solicitud.");
+            request.Dispose();
             yield break; // Interrumpe el método para evitar manipular objetos destruidos
         }
 
@@ -112,5 +113,6 @@ public class ProgressManager : MonoBehaviour
             Debug.LogError($"Código de estado HTTP: {request.responseCode}");
             Debug.LogError("Respuesta: " + request.downloadHandler.text); // Mostrar el cuerpo de la respuesta
         }
+        request.Dispose();
     }
 }

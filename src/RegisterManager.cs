@@ -92,7 +92,7 @@ public class RegisterManager : MonoBehaviour
         string jsonData = JsonUtility.ToJson(registerRequest);
 
         // Crear la solicitud HTTP
-        UnityWebRequest request = new UnityWebRequest(registerUrl, "POST");
+        using UnityWebRequest request = new UnityWebRequest(registerUrl, "POST");
         byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsonData);
         request.uploadHandler = new UploadHandlerRaw(bodyRaw);
         request.downloadHandler = new DownloadHandlerBuffer();
@@ -110,8 +110,8 @@ public class RegisterManager : MonoBehaviour
         {
             // Procesar respuesta
             RegisterResponse response = JsonUtility.FromJson<RegisterResponse>(request.downloadHandler.text);
-            // An unparseable or empty body makes FromJson throw or return null before this check.
-            if (response.success)
+            // An unparseable body makes FromJson throw; an empty one, or one without data, is a failure.
+            if (response != null && response.success && response.data != null)
             {
                 Debug.Log("Usuario registrado exitosamente.");
                 Debug.Log("Token JWT recibido.");
@@ -124,7 +124,7 @@ public class RegisterManager : MonoBehaviour
             }
             else
             {
-                Debug.LogError("Error en el registro: " + response.error);
+                Debug.LogError("Error en el registro: " + response?.error);
             }
         }
     }

@@ -171,7 +171,7 @@ public class UserDataFetcher : MonoBehaviour
     IEnumerator FetchUserData()
     {
         string url = baseUrl + "user";
-        UnityWebRequest request = UnityWebRequest.Get(url);
+        using UnityWebRequest request = UnityWebRequest.Get(url);
 
         request.SetRequestHeader("Authorization", "Bearer " + token);
 
@@ -221,7 +221,7 @@ public class UserDataFetcher : MonoBehaviour
     IEnumerator FetchUserProgress()
     {
         string url = baseUrl + "userprogress"; // Endpoint para el progreso del usuario
-        UnityWebRequest request = UnityWebRequest.Get(url);
+        using UnityWebRequest request = UnityWebRequest.Get(url);
         request.SetRequestHeader("Authorization", "Bearer " + token); // Usar el JWT
 
         yield return request.SendWebRequest();
