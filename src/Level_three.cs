@@ -60,7 +60,7 @@ public class Level_three : MonoBehaviour
             {
                 // A to Z are consecutive in the KeyCode enum. Letters are added lowercase to match
                 // the list.
-                if ((int)vKey >= (int)KeyCode.A && (int)vKey <= (int)KeyCode.Z || vKey == KeyCode.Space)
+                if (vKey >= KeyCode.A && vKey <= KeyCode.Z || vKey == KeyCode.Space)
                 {
                     typedText += vKey == KeyCode.Space ? " " : vKey.ToString().ToLower();
                     UpdateTypingDisplay();

@@ -56,7 +56,7 @@ public class Level_two : MonoBehaviour
             if (Input.GetKeyDown(vKey))
             {
                 // A to Z are consecutive KeyCodes. Letters are added lowercase.
-                if ((int)vKey >= (int)KeyCode.A && (int)vKey <= (int)KeyCode.Z || vKey == KeyCode.Space)
+                if (vKey >= KeyCode.A && vKey <= KeyCode.Z || vKey == KeyCode.Space)
                 {
                     typedText += vKey == KeyCode.Space ? " " : vKey.ToString().ToLower();
                     UpdateTypingDisplay();
